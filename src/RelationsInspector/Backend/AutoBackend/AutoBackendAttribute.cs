@@ -1,0 +1,5 @@
+namespace RelationsInspector.Backend.AutoBackend
+{
+	[System.AttributeUsage(System.AttributeTargets.Class)]
+	public class AutoBackendAttribute : System.Attribute {}
+}

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using com.pelsalio.starsdk;
+using com.pelsalio.stubs;
 
 namespace com.pelsalio.example
 {
@@ -12,6 +13,11 @@ namespace com.pelsalio.example
 		private void OnInit(string result)
 		{
 			Console.WriteLine("init callback: " + result);
+		}
+
+		private void OnLogin(string result)
+		{
+			Console.WriteLine("login callback: " + result);
 		}
 
 		private void OnLogout(string result)
@@ -32,9 +38,12 @@ namespace com.pelsalio.example
 	{
 		public static void Main(string[] args)
 		{
+			SDKConnector.serverURL = new AccountServer().Start();
 			GameObject go = new GameObject("StarSDK");
 			SDKConnector sdk = go.AddComponent<SDKConnector>();
 			go.AddComponent<Game>();
+			SDK_GARDATEC account = new SDK_GARDATEC(go);
+			Action<LitJson.JsonData> print = data => Console.WriteLine("callback: " + data.ToJson());
 
 			string line;
 			while((line = Console.ReadLine()) != null)
@@ -48,6 +57,19 @@ namespace com.pelsalio.example
 						sdk.StarSDKInit("OnInit", "OnLogout", "OnExit");
 						Console.WriteLine("IsSDK: " + sdk.IsSDK + ", ACID: " + sdk.ACID + ", PT: " + sdk.PT + ", gameName: " + sdk.gameName + ", IsShowSDKLogin: " + sdk.IsShowSDKLogin);
 						break;
+					case "register":
+						account.Register(Arg(a, 1), Arg(a, 2), Arg(a, 3), print);
+						break;
+					case "login":
+						sdk.StarSDKLogin("OnLogin");
+						account.login(Arg(a, 1), Arg(a, 2));
+						break;
+					case "email":
+						account.AddEmail(Arg(a, 1), Arg(a, 2), Arg(a, 3), print);
+						break;
+					case "logout":
+						sdk.StarSDKLogout("OnLogout");
+						break;
 					case "device":
 						DeviceInfo info = DeviceInfo.deviceInfo;
 						Console.WriteLine("deviceid: " + info.deviceid + "\nhardware: " + info.SystemHardward + "\nsoftware: " + info.SystemSoftware
@@ -59,6 +81,11 @@ namespace com.pelsalio.example
 						break;
 				}
 			}
+		}
+
+		private static string Arg(string[] a, int i)
+		{
+			return i < a.Length ? a[i] : string.Empty;
 		}
 	}
 }

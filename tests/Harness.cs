@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using com.pelsalio.starsdk;
+using com.pelsalio.stubs;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -25,11 +26,14 @@ namespace com.pelsalio.tests
 
 	public static class Harness
 	{
+		public static readonly string serverURL = new AccountServer().Start();
 		private static int made;
 
 		/// <summary>A GameObject with SDKConnector and the recorder, as the example joins them; init done.</summary>
 		public static SDKConnector Start(out Recorder game)
 		{
+			SDKConnector.serverURL = serverURL;
+			SDKConnector.openid = string.Empty;
 			GameObject go = new GameObject("StarSDK" + made++);
 			SDKConnector sdk = go.AddComponent<SDKConnector>();
 			game = go.AddComponent<Recorder>();

@@ -128,6 +128,8 @@ namespace com.pelsalio.starsdk
 		{
 			Debug.Log("StarSDKLogin:"+loginCallBack);
 			this.loginCallBack = loginCallBack;
+			if(!IsSDK)
+				return;
 
 				using(AndroidJavaClass starUtil_Android = new AndroidJavaClass(STAR_SDK))
 				{
@@ -277,6 +279,8 @@ namespace com.pelsalio.starsdk
 				{
 					LoginCallBackResponse["msg"]=ret["msg"];
 				}
+				LoginCallBackResponse["code"]=code;
+				TestObj.SendMessage(loginCallBack,LoginCallBackResponse.ToJson());
 			}
 		}
 	
@@ -399,7 +403,7 @@ namespace com.pelsalio.starsdk
 				jsondata["code"]="-1";
 				jsondata["msg"]="请检测网络后再试";
 			}
-			try {
+			else try {
 				jsondata = LitJson.JsonMapper.ToObject (re);
 			} catch (Exception e) {
 				e.GetType ();
@@ -545,10 +549,10 @@ namespace com.pelsalio.starsdk
 		public void login_t(LitJson.JsonData data)
 		{
 			LitJson.JsonData LoginCallBackResponse=new LitJson.JsonData();
-			if(((IDictionary)data).Contains("err"))
+			if(((IDictionary)data).Contains("err") || (((IDictionary)data).Contains("code") && (string)data["code"]=="-1"))
 			{
 				LoginCallBackResponse["code"]="-1";
-				LoginCallBackResponse["msg"]=data["err"].ToString();
+				LoginCallBackResponse["msg"]=(((IDictionary)data).Contains("err") ? data["err"] : data["msg"]).ToString();
             	TestObj.SendMessage("StarSDKLoginCallBack",LoginCallBackResponse.ToJson());
 				return;
 			}
@@ -603,7 +607,7 @@ namespace com.pelsalio.starsdk
 				jsondata["msg"]="请检测网络后再试";
 				needRetry = true;
 			}
-			try {
+			else try {
 				jsondata = LitJson.JsonMapper.ToObject (re);
 			} catch (Exception e) {
 				e.GetType ();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using com.pelsalio.starsdk;
 using com.pelsalio.stubs;
@@ -29,6 +30,23 @@ namespace com.pelsalio.example
 		{
 			Console.WriteLine("exit callback");
 		}
+
+		private void OnSku(string result)
+		{
+			Console.WriteLine("sku detail callback: " + gameObject.GetComponent<SDKConnector>().Details.Count + " found");
+			foreach(StarSkuDetail d in gameObject.GetComponent<SDKConnector>().Details)
+				Console.WriteLine("sku: " + d.fpid + ", " + d.productName + ", " + d.productInfo + ", " + d.price_info + " (" + d.price + " " + d.currency + ")");
+		}
+
+		private void OnPay(string result)
+		{
+			Console.WriteLine("pay callback: " + result);
+		}
+
+		private void OnPayCancel(string result)
+		{
+			Console.WriteLine("pay cancel callback: " + result);
+		}
 	}
 
 	/// <summary>
@@ -39,6 +57,11 @@ namespace com.pelsalio.example
 		public static void Main(string[] args)
 		{
 			SDKConnector.serverURL = new AccountServer().Start();
+			if(args.Length > 0 && args[0] == "android")
+			{
+				Application.platform = RuntimePlatform.Android;
+				AndroidJavaClass.Installed[SDKConnector.STAR_SDK] = typeof(DeviceSDK);
+			}
 			GameObject go = new GameObject("StarSDK");
 			SDKConnector sdk = go.AddComponent<SDKConnector>();
 			go.AddComponent<Game>();
@@ -61,6 +84,11 @@ namespace com.pelsalio.example
 						account.Register(Arg(a, 1), Arg(a, 2), Arg(a, 3), print);
 						break;
 					case "login":
+						if(sdk.IsSDK)
+						{
+							sdk.StarSDKLogin("OnLogin", a.Length > 1 ? a[1] : StarSDKLoginType.LoginType_None);
+							break;
+						}
 						sdk.StarSDKLogin("OnLogin");
 						account.login(Arg(a, 1), Arg(a, 2));
 						break;
@@ -69,6 +97,27 @@ namespace com.pelsalio.example
 						break;
 					case "logout":
 						sdk.StarSDKLogout("OnLogout");
+						break;
+					case "skus":
+						sdk.StarSDKGetSkuDetail(a.Skip(1).ToArray(), "OnSku");
+						break;
+					case "pay":
+						sdk.StarSDKPay(new StarPayInfo { fpid = Arg(a, 1), price = Arg(a, 2), openid = SDKConnector.openid }, "OnPay", "OnPayCancel");
+						break;
+					case "float":
+						if(Arg(a, 1) == "hide")
+							sdk.StarSDKHideFloatView();
+						else
+							sdk.StarSDKShowFloatView();
+						break;
+					case "submit":
+						sdk.StarSDKSubmitExtendData(new StarExtendDataInfo { type = Arg(a, 1), userId = SDKConnector.openid });
+						break;
+					case "exit":
+						if(sdk.IsSDK)
+							DeviceSDK.exit();
+						else
+							Console.WriteLine("exit is the device's back key: start with -- android");
 						break;
 					case "device":
 						DeviceInfo info = DeviceInfo.deviceInfo;

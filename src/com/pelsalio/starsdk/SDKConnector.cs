@@ -355,7 +355,7 @@ namespace com.pelsalio.starsdk
 				{
 					_details.Add(new StarSkuDetail().setData(details[i]));
 
-					Debug.Log("===============StarSDKSkuDetailsCallBack======details=========="+_details[0].fpid);
+					Debug.Log("===============StarSDKSkuDetailsCallBack======details=========="+_details[i].fpid);
 				}
 			}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using com.pelsalio.starsdk;
@@ -33,8 +34,9 @@ namespace com.pelsalio.example
 
 		private void OnSku(string result)
 		{
-			Console.WriteLine("sku detail callback: " + gameObject.GetComponent<SDKConnector>().Details.Count + " found");
-			foreach(StarSkuDetail d in gameObject.GetComponent<SDKConnector>().Details)
+			List<StarSkuDetail> details = gameObject.GetComponent<SDKConnector>().Details;
+			Console.WriteLine("sku detail callback: " + details.Count + " found");
+			foreach(StarSkuDetail d in details)
 				Console.WriteLine("sku: " + d.fpid + ", " + d.productName + ", " + d.productInfo + ", " + d.price_info + " (" + d.price + " " + d.currency + ")");
 		}
 

@@ -268,20 +268,17 @@ namespace UnityEngine
 	/// <summary>The first frame buffer's size; 0 where the machine has no screen.</summary>
 	public static class Screen
 	{
-		private static int[] Size()
-		{
-			const string path = "/sys/class/graphics/fb0/virtual_size";
-			return File.Exists(path) ? File.ReadAllText(path).Trim().Split(',').Select(int.Parse).ToArray() : new int[] { 0, 0 };
-		}
+		private const string path = "/sys/class/graphics/fb0/virtual_size";
+		private static readonly int[] size = File.Exists(path) ? File.ReadAllText(path).Trim().Split(',').Select(int.Parse).ToArray() : new int[] { 0, 0 };
 
 		public static int width
 		{
-			get{ return Size()[0]; }
+			get{ return size[0]; }
 		}
 
 		public static int height
 		{
-			get{ return Size()[1]; }
+			get{ return size[1]; }
 		}
 	}
 

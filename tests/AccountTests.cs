@@ -32,8 +32,8 @@ namespace com.pelsalio.tests
 		[Fact]
 		public void RegisterThenLogin()
 		{
-			account.Register(user, "secret", user + "@example.org", data => answer = data);
-			JsonData login = Login("secret");
+			account.Register(user, "se&cret", user + "@example.org", data => answer = data);
+			JsonData login = Login("se&cret");
 			Assert.Equal("0", (string)login["code"]);
 			Assert.Equal((string)answer["uid"], (string)login["uid"]);
 			Assert.Equal(SDKConnector.sessionkey, (string)login["sessionkey"]);
@@ -43,8 +43,8 @@ namespace com.pelsalio.tests
 		[Fact]
 		public void BindEmail()
 		{
-			account.Register(user, "secret", string.Empty, data => { });
-			account.AddEmail(user, "secret", user + "@example.org", data => answer = data);
+			account.Register(user, "se&cret", string.Empty, data => { });
+			account.AddEmail(user, "se&cret", user + "@example.org", data => answer = data);
 			Assert.Equal("0", (string)answer["code"]);
 		}
 
@@ -62,8 +62,8 @@ namespace com.pelsalio.tests
 		[Fact]
 		public void WrongPasswordFails()
 		{
-			account.Register(user, "secret", string.Empty, data => { });
-			JsonData login = Login("wrong");
+			account.Register(user, "se&cret", string.Empty, data => { });
+			JsonData login = Login("se");
 			Assert.Equal("-1", (string)login["code"]);
 			Assert.Equal("wrong username or password", (string)login["msg"]);
 			Assert.Equal(string.Empty, SDKConnector.openid);

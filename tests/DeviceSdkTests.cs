@@ -57,6 +57,9 @@ namespace com.pelsalio.tests
 			Assert.Equal("0", (string)Got("OnLogin")["code"]);
 			Assert.Equal("80004", (string)Got("OnLogin")["uid"]);
 			Assert.Equal(SDKConnector.sessionkey, (string)Got("OnLogin")["sessionkey"]);
+			SDKConnector.sessionkey = "k+y/0=";
+			sdk.VerifyLogin();
+			Assert.Equal("k+y/0=", (string)Got("OnLogin")["sessionkey"]);
 		}
 
 		[Fact]

@@ -369,7 +369,7 @@ namespace com.pelsalio.starsdk
 		{
 			this.apiName = "Verify";
 			string strPlatform = Application.platform == RuntimePlatform.Android?"Android":"Ios";	
-			string url =serverURL+"?api=SDK.login&AC_ID="+AcId+"&openid="+openid+"&sessionkey="+sessionkey+"&device="+strPlatform;
+			string url =serverURL+"?api=SDK.login&AC_ID="+AcId+"&openid="+Uri.EscapeDataString(openid)+"&sessionkey="+Uri.EscapeDataString(sessionkey)+"&device="+strPlatform;
 			Debug.LogError("Verify:" + serverURL + "?api=SDK.login&AC_ID=" + AcId + "&device=" + strPlatform);
 			rep.CallServer(this,url,wwwwCallBack);
 		}
@@ -541,7 +541,7 @@ namespace com.pelsalio.starsdk
 			this.callBack = login_t;
 			this.apiName = "Login";
 			
-			string url = host +  "?api=User.login&username=" + userNameStr + "&password=" + passwordStr;
+			string url = host +  "?api=User.login&username=" + Uri.EscapeDataString(userNameStr) + "&password=" + Uri.EscapeDataString(passwordStr);
 			Debug.Log("SDK_GARDATEC:"+host + "?api=User.login&username=" + userNameStr);
 			rep.CallServer(this.sdkconnect,url,wwwwCallBack);
 		}
@@ -577,7 +577,7 @@ namespace com.pelsalio.starsdk
 			this.callBack = _callback;
 			this.apiName = "Register";
 
-			string url =  host + "?api=User.register&username=" + userName + "&password=" + pass + "&email=" + email;
+			string url =  host + "?api=User.register&username=" + Uri.EscapeDataString(userName) + "&password=" + Uri.EscapeDataString(pass) + "&email=" + Uri.EscapeDataString(email);
 			rep.CallServer(this.sdkconnect,url,wwwwCallBack);
 			return null;
 		}
@@ -589,7 +589,7 @@ namespace com.pelsalio.starsdk
 			this.emailStr = email;
 			this.callBack = _callback;
 			this.apiName = "AddEmail";
-			string url = host + "?api=User.boundEmail&username=" + userName + "&password=" + pass + "&email=" + email;
+			string url = host + "?api=User.boundEmail&username=" + Uri.EscapeDataString(userName) + "&password=" + Uri.EscapeDataString(pass) + "&email=" + Uri.EscapeDataString(email);
 			rep.CallServer(this.sdkconnect,url,wwwwCallBack);
 			return null;
 		}

@@ -155,10 +155,11 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>An HTTP GET, started when it is made.</summary>
-	public class WWW
+	/// <summary>An HTTP GET, started when it is made; Dispose aborts it.</summary>
+	public class WWW : IDisposable
 	{
 		private static readonly HttpClient client = new HttpClient();
+		private readonly CancellationTokenSource abort = new CancellationTokenSource();
 		private readonly Task<string> request;
 		private string _error;
 
@@ -171,7 +172,7 @@ namespace UnityEngine
 		{
 			try
 			{
-				using(HttpResponseMessage response = await client.GetAsync(url))
+				using(HttpResponseMessage response = await client.GetAsync(url, abort.Token))
 				{
 					string body = await response.Content.ReadAsStringAsync();
 					if(!response.IsSuccessStatusCode)
@@ -198,6 +199,11 @@ namespace UnityEngine
 		public string error
 		{
 			get{ return request.IsCompleted ? _error : null; }
+		}
+
+		public void Dispose()
+		{
+			abort.Cancel();
 		}
 	}
 

@@ -96,5 +96,26 @@ namespace com.pelsalio.tests
 			Assert.Equal("-1", (string)JsonMapper.ToObject(game.got["OnLogin"])["code"]);
 			Responder.OutTime = 20;
 		}
+
+		[Fact]
+		public void TimedOutRequestIsAborted()
+		{
+			TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+			silent.Start();
+			Responder.OutTime = 1;
+			string got = null;
+			new Responder().CallServer(sdk, "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/Star.php", re => got = re);
+			Responder.OutTime = 20;
+			Assert.Equal(string.Empty, got);
+			using(TcpClient client = silent.AcceptTcpClient())
+			{
+				client.ReceiveTimeout = 3000;
+				byte[] buffer = new byte[4096];
+				while(client.GetStream().Read(buffer, 0, buffer.Length) > 0)
+				{
+				}
+			}
+			silent.Stop();
+		}
 	}
 }

@@ -74,6 +74,7 @@ namespace com.pelsalio.starsdk
             }
             Count--;
 
+            www.Dispose();
             www = null;
         }
         public void HandleData(string resultStr){

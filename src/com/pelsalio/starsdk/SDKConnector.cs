@@ -371,7 +371,7 @@ namespace com.pelsalio.starsdk
 			string strPlatform = Application.platform == RuntimePlatform.Android?"Android":"Ios";	
 			string url =serverURL+"?api=SDK.login&AC_ID="+AcId+"&openid="+Uri.EscapeDataString(openid)+"&sessionkey="+Uri.EscapeDataString(sessionkey)+"&device="+strPlatform;
 			Debug.LogError("Verify:" + serverURL + "?api=SDK.login&AC_ID=" + AcId + "&device=" + strPlatform);
-			rep.CallServer(this,url,wwwwCallBack);
+			rep.CallServer(this,url,wwwCallBack);
 		}
 
 		public void VerifyLogin_t(LitJson.JsonData jsondata)
@@ -394,7 +394,7 @@ namespace com.pelsalio.starsdk
 			TestObj.SendMessage(loginCallBack,LoginCallBackResponse.ToJson());
 		}
 
-		public void wwwwCallBack(string re){
+		public void wwwCallBack(string re){
 			bool needRetry = false;
 			LitJson.JsonData jsondata = new LitJson.JsonData ();
 			
@@ -543,7 +543,7 @@ namespace com.pelsalio.starsdk
 			
 			string url = host +  "?api=User.login&username=" + Uri.EscapeDataString(userNameStr) + "&password=" + Uri.EscapeDataString(passwordStr);
 			Debug.Log("SDK_GARDATEC:"+host + "?api=User.login&username=" + userNameStr);
-			rep.CallServer(this.sdkconnect,url,wwwwCallBack);
+			rep.CallServer(this.sdkconnect,url,wwwCallBack);
 		}
 
 		public void login_t(LitJson.JsonData data)
@@ -578,7 +578,7 @@ namespace com.pelsalio.starsdk
 			this.apiName = "Register";
 
 			string url =  host + "?api=User.register&username=" + Uri.EscapeDataString(userName) + "&password=" + Uri.EscapeDataString(pass) + "&email=" + Uri.EscapeDataString(email);
-			rep.CallServer(this.sdkconnect,url,wwwwCallBack);
+			rep.CallServer(this.sdkconnect,url,wwwCallBack);
 			return null;
 		}
 
@@ -590,14 +590,14 @@ namespace com.pelsalio.starsdk
 			this.callBack = _callback;
 			this.apiName = "AddEmail";
 			string url = host + "?api=User.boundEmail&username=" + Uri.EscapeDataString(userName) + "&password=" + Uri.EscapeDataString(pass) + "&email=" + Uri.EscapeDataString(email);
-			rep.CallServer(this.sdkconnect,url,wwwwCallBack);
+			rep.CallServer(this.sdkconnect,url,wwwCallBack);
 			return null;
 		}
 
-		public void wwwwCallBack(string re){
+		public void wwwCallBack(string re){
 
 			bool needRetry = false;
-			Debug.Log("wwwwCallBack:"+re);
+			Debug.Log("wwwCallBack:"+re);
 			LitJson.JsonData jsondata = null;
 
 			if (re == null || re == string.Empty) {

@@ -24,7 +24,7 @@ namespace com.pelsalio.starsdk
 		private string curPT = string.Empty;
 		private string apiName ;
 
-		private GameObject TestObj
+		private GameObject ObserverGameObject
 		{
 			get{ return this.gameObject;}
 		}
@@ -107,7 +107,7 @@ namespace com.pelsalio.starsdk
 				{
 					LitJson.JsonData DebugResponse=new LitJson.JsonData();
 					DebugResponse["code"]="0";
-					TestObj.SendMessage("StarSDKInitCallBack",DebugResponse.ToJson());
+					ObserverGameObject.SendMessage("StarSDKInitCallBack",DebugResponse.ToJson());
 				}
 		}
 		
@@ -245,7 +245,7 @@ namespace com.pelsalio.starsdk
 				}
 			}
 			LoginCallBackResponse["code"]=code;
-            TestObj.SendMessage(initCallBack,LoginCallBackResponse.ToJson());
+            ObserverGameObject.SendMessage(initCallBack,LoginCallBackResponse.ToJson());
 		}
 
 		private void StarSDKLoginCallBack(string result) 
@@ -280,7 +280,7 @@ namespace com.pelsalio.starsdk
 					LoginCallBackResponse["msg"]=ret["msg"];
 				}
 				LoginCallBackResponse["code"]=code;
-				TestObj.SendMessage(loginCallBack,LoginCallBackResponse.ToJson());
+				ObserverGameObject.SendMessage(loginCallBack,LoginCallBackResponse.ToJson());
 			}
 		}
 	
@@ -305,7 +305,7 @@ namespace com.pelsalio.starsdk
 				}
 			}
 			LoginCallBackResponse["code"]=code;
-			TestObj.SendMessage(logoutCallBack,LoginCallBackResponse.ToJson());
+			ObserverGameObject.SendMessage(logoutCallBack,LoginCallBackResponse.ToJson());
 		}
 		
 		private void StarSDKPayCallBack(string result) 
@@ -324,7 +324,7 @@ namespace com.pelsalio.starsdk
 				}
 			}
 			LoginCallBackResponse["code"]=code;
-			TestObj.SendMessage(payCallBack,LoginCallBackResponse.ToJson());
+			ObserverGameObject.SendMessage(payCallBack,LoginCallBackResponse.ToJson());
 		}
 		
 		private void StarSDKPayCancelCallBack(string result) 
@@ -332,14 +332,14 @@ namespace com.pelsalio.starsdk
 			Debug.Log("===============StarSDKPayCancelCallBack================"+result);
 			LitJson.JsonData LoginCallBackResponse=new LitJson.JsonData();
 			LoginCallBackResponse["code"]="0";
-			TestObj.SendMessage(payCancelCallBack,LoginCallBackResponse.ToJson());
+			ObserverGameObject.SendMessage(payCancelCallBack,LoginCallBackResponse.ToJson());
 		}
 		
 		//退出游戏回调
 		private void StarSDKDoExitCallBack(string result) 
 		{
 			Debug.Log("===============StarSDKDoExitCallBack================"+result);
-			TestObj.SendMessage(doExitCallBack,string.Empty);
+			ObserverGameObject.SendMessage(doExitCallBack,string.Empty);
 		}
 
 		private void StarSDKSkuDetailsCallBack(string result) 
@@ -359,7 +359,7 @@ namespace com.pelsalio.starsdk
 				}
 			}
 
-			TestObj.SendMessage(skuDetailCallBack,string.Empty);
+			ObserverGameObject.SendMessage(skuDetailCallBack,string.Empty);
 		}
 
 		/// <summary>
@@ -381,7 +381,7 @@ namespace com.pelsalio.starsdk
 			{
 				LoginCallBackResponse["code"]="-1";
 				LoginCallBackResponse["msg"]="VerifyLogin is error";
-            	TestObj.SendMessage(loginCallBack,LoginCallBackResponse.ToJson());
+            	ObserverGameObject.SendMessage(loginCallBack,LoginCallBackResponse.ToJson());
 				return;
 			}
 
@@ -391,7 +391,7 @@ namespace com.pelsalio.starsdk
 			LoginCallBackResponse["uid"] =jsondata["openid"].ToString();
 			LoginCallBackResponse["sessionkey"] =jsondata["sessionkey"].ToString();
 			LoginCallBackResponse["code"]="0";
-			TestObj.SendMessage(loginCallBack,LoginCallBackResponse.ToJson());
+			ObserverGameObject.SendMessage(loginCallBack,LoginCallBackResponse.ToJson());
 		}
 
 		public void wwwCallBack(string re){
@@ -510,7 +510,7 @@ namespace com.pelsalio.starsdk
 {
 	public class SDK_GARDATEC
 	{
-		private GameObject TestObj;	//instantiate
+		private GameObject ObserverGameObject;	//instantiate
 		private SDKConnector sdkconnect;
 
 		private string userNameStr;
@@ -527,11 +527,11 @@ namespace com.pelsalio.starsdk
 		/// <summary>
 		/// Initializes a new instance of the <see cref="com.pelsalio.starsdk.SDK_GARDATEC"/> class.
 		/// </summary>
-		/// <param name="TestObj">Test object.</param>
-		public SDK_GARDATEC(GameObject TestObj)
+		/// <param name="ObserverGameObject">The GameObject that holds the SDKConnector; answers are sent to it.</param>
+		public SDK_GARDATEC(GameObject ObserverGameObject)
 		{
-			this.TestObj = TestObj;
-			this.sdkconnect = TestObj.GetComponent<SDKConnector>();
+			this.ObserverGameObject = ObserverGameObject;
+			this.sdkconnect = ObserverGameObject.GetComponent<SDKConnector>();
 		}
 
 		public void login(string userNameStr, string passwordStr)
@@ -553,7 +553,7 @@ namespace com.pelsalio.starsdk
 			{
 				LoginCallBackResponse["code"]="-1";
 				LoginCallBackResponse["msg"]=(((IDictionary)data).Contains("err") ? data["err"] : data["msg"]).ToString();
-            	TestObj.SendMessage("StarSDKLoginCallBack",LoginCallBackResponse.ToJson());
+            	ObserverGameObject.SendMessage("StarSDKLoginCallBack",LoginCallBackResponse.ToJson());
 				return;
 			}
 
@@ -566,7 +566,7 @@ namespace com.pelsalio.starsdk
 			LoginCallBackResponse["sessionkey"] =data["sessionkey"];
 			
 			LoginCallBackResponse["code"]="0";
-            TestObj.SendMessage("StarSDKLoginCallBack",LoginCallBackResponse.ToJson());
+            ObserverGameObject.SendMessage("StarSDKLoginCallBack",LoginCallBackResponse.ToJson());
 		}
 
 		public LitJson.JsonData Register(string userName, string pass, string email, Action<LitJson.JsonData> _callback)

@@ -213,7 +213,7 @@ namespace com.pelsalio.starsdk
 		
 			Debug.Log("===============StarSDKInitCallBack================"+result);
 			LitJson.JsonData ret = LitJson.JsonMapper.ToObject(result);
-			LitJson.JsonData LoginCallBackResponse=new LitJson.JsonData();
+			LitJson.JsonData InitCallBackResponse=new LitJson.JsonData();
 			
 			string code = ret["code"].ToString();
 			if(code == "0")
@@ -241,11 +241,11 @@ namespace com.pelsalio.starsdk
 			{
 				if (((IDictionary)ret).Contains("msg"))
 				{
-					LoginCallBackResponse["msg"]=ret["msg"];
+					InitCallBackResponse["msg"]=ret["msg"];
 				}
 			}
-			LoginCallBackResponse["code"]=code;
-            ObserverGameObject.SendMessage(initCallBack,LoginCallBackResponse.ToJson());
+			InitCallBackResponse["code"]=code;
+            ObserverGameObject.SendMessage(initCallBack,InitCallBackResponse.ToJson());
 		}
 
 		private void StarSDKLoginCallBack(string result) 
@@ -288,7 +288,7 @@ namespace com.pelsalio.starsdk
 		{
 			Debug.Log("===============StarSDKLogoutCallBack================"+result);
 			LitJson.JsonData ret = LitJson.JsonMapper.ToObject(result);
-			LitJson.JsonData LoginCallBackResponse=new LitJson.JsonData();
+			LitJson.JsonData LogoutCallBackResponse=new LitJson.JsonData();
 			
 			string code = ret["code"].ToString();
 			if(code == "0")
@@ -301,18 +301,18 @@ namespace com.pelsalio.starsdk
 			}else{
 				if (((IDictionary)ret).Contains("msg"))
 				{
-					LoginCallBackResponse["msg"]=ret["msg"];
+					LogoutCallBackResponse["msg"]=ret["msg"];
 				}
 			}
-			LoginCallBackResponse["code"]=code;
-			ObserverGameObject.SendMessage(logoutCallBack,LoginCallBackResponse.ToJson());
+			LogoutCallBackResponse["code"]=code;
+			ObserverGameObject.SendMessage(logoutCallBack,LogoutCallBackResponse.ToJson());
 		}
 		
 		private void StarSDKPayCallBack(string result) 
 		{
 			Debug.Log("===============StarSDKPayCallBack================"+result);
 			LitJson.JsonData ret = LitJson.JsonMapper.ToObject(result);
-			LitJson.JsonData LoginCallBackResponse=new LitJson.JsonData();
+			LitJson.JsonData PayCallBackResponse=new LitJson.JsonData();
 			
 			string code = ret["code"].ToString();
 			if(code == "0")
@@ -320,19 +320,19 @@ namespace com.pelsalio.starsdk
 			}else{
 				if (((IDictionary)ret).Contains("msg"))
 				{
-					LoginCallBackResponse["msg"]=ret["msg"];
+					PayCallBackResponse["msg"]=ret["msg"];
 				}
 			}
-			LoginCallBackResponse["code"]=code;
-			ObserverGameObject.SendMessage(payCallBack,LoginCallBackResponse.ToJson());
+			PayCallBackResponse["code"]=code;
+			ObserverGameObject.SendMessage(payCallBack,PayCallBackResponse.ToJson());
 		}
 		
 		private void StarSDKPayCancelCallBack(string result) 
 		{
 			Debug.Log("===============StarSDKPayCancelCallBack================"+result);
-			LitJson.JsonData LoginCallBackResponse=new LitJson.JsonData();
-			LoginCallBackResponse["code"]="0";
-			ObserverGameObject.SendMessage(payCancelCallBack,LoginCallBackResponse.ToJson());
+			LitJson.JsonData PayCancelCallBackResponse=new LitJson.JsonData();
+			PayCancelCallBackResponse["code"]="0";
+			ObserverGameObject.SendMessage(payCancelCallBack,PayCancelCallBackResponse.ToJson());
 		}
 		
 		//退出游戏回调

@@ -93,7 +93,7 @@ namespace com.pelsalio.starsdk
 			this.doExitCallBack = doExitCallBack;
 
 			Hashtable data = new Hashtable ();
-			data.Add ("ObserverGameObject", this.gameObject.transform.gameObject.name);
+			data.Add ("ObserverGameObject", this.gameObject.name);
 			data.Add ("serverURL", serverURL);
 			
 				
@@ -395,7 +395,6 @@ namespace com.pelsalio.starsdk
 		}
 
 		public void wwwCallBack(string re){
-			bool needRetry = false;
 			LitJson.JsonData jsondata = new LitJson.JsonData ();
 			
 			if (re == null || re == string.Empty) {
@@ -405,8 +404,7 @@ namespace com.pelsalio.starsdk
 			}
 			else try {
 				jsondata = LitJson.JsonMapper.ToObject (re);
-			} catch (Exception e) {
-				e.GetType ();
+			} catch (Exception) {
 				jsondata["code"]="-1";
 				jsondata["msg"]="数据格式出错";
 			}
@@ -609,8 +607,7 @@ namespace com.pelsalio.starsdk
 			}
 			else try {
 				jsondata = LitJson.JsonMapper.ToObject (re);
-			} catch (Exception e) {
-				e.GetType ();
+			} catch (Exception) {
 				jsondata = new LitJson.JsonData ();
 				jsondata["code"]="-1";
 				jsondata["msg"]="数据格式出错";
